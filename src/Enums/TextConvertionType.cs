@@ -1,0 +1,11 @@
+namespace BrightAuthorZoneConverter.Enums
+{
+    /// <summary>
+    /// Selects how a text zone is converted.
+    /// </summary>
+    public enum TextConvertionType
+    {
+        TextToFullScreenLiveText,
+        TextToImage
+    }
+}
