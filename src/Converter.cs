@@ -331,7 +331,7 @@ namespace BrightAuthorZoneConverter
             // The project file takes its name from the loaded page's file name, with the .bpf
             // extension, in the export folder. FileMode.Create overwrites an existing file with
             // that name.
-            string filePath = string.Format("{0}\\{1}.bpf", projectData.ExportFolder, Path.GetFileNameWithoutExtension(webBrowser.Url.AbsolutePath)); 
+            string filePath = Path.Combine(projectData.ExportFolder, Path.GetFileNameWithoutExtension(webBrowser.Url.AbsolutePath) + ".bpf");
             Stream writeStream = File.Open(filePath, FileMode.Create);
             try
             {
@@ -385,12 +385,12 @@ namespace BrightAuthorZoneConverter
             // image.
             if (!string.Equals(Path.GetDirectoryName(projectData.FilePath), projectData.ExportFolder))
             {
-                string folder = string.Format("{0}\\Images\\", projectData.ExportFolder);
+                string folder = Path.Combine(projectData.ExportFolder, "Images");
                 if (!Directory.Exists(folder))
                 {
                     Directory.CreateDirectory(folder);
                 }
-                return folder + Path.GetFileName(imgData.Src.LocalPath);
+                return Path.Combine(folder, Path.GetFileName(imgData.Src.LocalPath));
             }
             return imgData.Src.LocalPath;
         }
@@ -679,7 +679,7 @@ namespace BrightAuthorZoneConverter
                 zones.Add(zone);
             }
             // add zone for text if it's needed
-            if (textData.Count > 0 && projectData.TextConvertionType == Enums.TextConvertionType.Interactive)
+            if (textData.Count > 0 && projectData.TextConvertionType == Enums.TextConvertionType.TextToFullScreenLiveText)
             {
                 counter++;
                 var zone = new XElement("zone");
