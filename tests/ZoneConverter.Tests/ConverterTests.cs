@@ -1,0 +1,215 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using BrightAuthorZoneConverter;
+using BrightAuthorZoneConverter.Entities;
+using BrightAuthorZoneConverter.Enums;
+using Xunit;
+
+namespace ZoneConverter.Tests
+{
+    /// <summary>
+    /// Converts pages made in a temp folder through Converter.Convert, as the form does.
+    /// </summary>
+    public class ConverterTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        private readonly string export;
+        private string error;
+        private string warning;
+        private bool converted;
+        private bool answer = true;
+
+        public ConverterTests()
+        {
+            export = Path.Combine(folder, "export");
+            Directory.CreateDirectory(export);
+            RegistryManager.CheckKeys();
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        private string Image(string name, int width, int height)
+        {
+            using (var bitmap = new Bitmap(width, height))
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.White);
+                bitmap.Save(Path.Combine(folder, name), ImageFormat.Png);
+            }
+            return name;
+        }
+
+        private XDocument Convert(string body, TextConvertionType type = TextConvertionType.TextToFullScreenLiveText, string style = "width:1920px;height:1080px;", string exportFolder = null)
+        {
+            string page = Path.Combine(folder, "menu.html");
+            File.WriteAllText(page, "<!DOCTYPE html><html><head><title>Menu</title><style>body{margin:0;" + style
+                + "} .z{position:absolute;display:block}</style></head><body>" + body + "</body></html>");
+            var converter = new Converter();
+            converter.Converted += (s, e) => converted = true;
+            converter.ConvertionError += (s, e) => error = e.Message;
+            converter.Warning = (s, e) => { warning = e.Message; return answer; };
+            converter.Convert(new ProjectData
+            {
+                FilePath = page,
+                ExportFolder = exportFolder ?? export,
+                Name = "menu",
+                DeviceModel = DeviceModel.HD1020,
+                VideoConnector = ConnectorType.HDMI,
+                ScreenResolution = "1280x720x60p",
+                MonitorOrientation = MonitorOrientation.Landscape,
+                Language = Language.English,
+                TextConvertionType = type
+            });
+            string project = Path.Combine(exportFolder ?? export, "menu.bpf");
+            return File.Exists(project) ? XDocument.Load(project) : null;
+        }
+
+        private static int[] Box(XElement zone)
+        {
+            return new[] { "x", "y", "width", "height" }.Select(n => (int)zone.Element(n)).ToArray();
+        }
+
+        [Fact]
+        public void ImagesBecomeScaledImageZonesAndAreCopied()
+        {
+            Image("a.png", 60, 30);
+            Image("b.png", 60, 30);
+            var project = Convert("<img id='logo' class='z' src='a.png' style='left:300px;top:150px;width:600px;height:300px'>"
+                + "<img class='z' src='b.png' style='left:0;top:600px;width:1920px;height:480px'>");
+
+            Assert.True(converted);
+            Assert.Null(error);
+            var zones = project.Descendants("zone").ToArray();
+            Assert.Equal(new[] { "Zone_logo", "Zone_2" }, zones.Select(z => (string)z.Element("name")));
+            Assert.All(zones, z => Assert.Equal("Images", (string)z.Element("type")));
+            Assert.Equal(new[] { 200, 100, 400, 200 }, Box(zones[0]));
+            Assert.Equal(new[] { 0, 400, 1280, 320 }, Box(zones[1]));
+            Assert.Equal("1280x720x60p", (string)project.Descendants("videoMode").Single());
+            var file = zones[0].Descendants("file").Single();
+            Assert.Equal("a.png", (string)file.Attribute("name"));
+            Assert.Equal(Path.Combine(export, "Images", "a.png"), (string)file.Attribute("path"));
+            Assert.True(File.Exists(Path.Combine(export, "Images", "b.png")));
+        }
+
+        [Fact]
+        public void VideosBecomeVideoZonesWithAudioOnTheFirstAfterTheWarning()
+        {
+            File.WriteAllText(Path.Combine(folder, "a.mp4"), "");
+            File.WriteAllText(Path.Combine(folder, "b.mp4"), "");
+            const string videos = "<video class='z' src='a.mp4' style='left:0;top:0;width:960px;height:540px'></video>"
+                + "<video class='z' style='left:960px;top:0;width:960px;height:540px'><source src='b.mp4'></video>";
+            var project = Convert(videos);
+
+            Assert.True(converted);
+            Assert.NotNull(warning);
+            var zones = project.Descendants("zone").ToArray();
+            Assert.All(zones, z => Assert.Equal("VideoOnly", (string)z.Element("type")));
+            Assert.Equal(new[] { "Multichannel Surround", "No Audio" }, zones.Select(z => (string)z.Descendants("audioMode").Single()));
+            Assert.Equal(new[] { "a.mp4", "b.mp4" }, project.Descendants("videoItem").Select(v => (string)v.Element("file").Attribute("name")));
+            Assert.Equal(new[] { 640, 0, 640, 360 }, Box(zones[1]));
+
+            File.Delete(Path.Combine(export, "menu.bpf"));
+            converted = false;
+            answer = false;
+            Assert.Null(Convert(videos));
+            Assert.False(converted);
+            Assert.Null(error);
+        }
+
+        [Fact]
+        public void TextBecomesALiveTextZoneAfterTheImageZones()
+        {
+            Image("a.png", 60, 30);
+            var project = Convert("<img class='z' src='a.png' style='left:0;top:0;width:600px;height:300px'>"
+                + "<p class='z' style='left:300px;top:450px;width:600px;height:150px;margin:0;font-size:24px;color:#f00'>Today's <b>special</b> offer</p>");
+
+            var zones = project.Descendants("zone").ToArray();
+            Assert.Equal(2, zones.Length);
+            Assert.Equal(new[] { 0, 0, 1280, 720 }, Box(zones[1]));
+            var items = zones[1].Descendants("textItem").ToArray();
+            Assert.Equal(new[] { "Today's offer", "special" }, items.Select(t => (string)t.Descendants("text").Single()));
+            Assert.Equal(new[] { 200, 300, 400, 100 }, Box(items[0]));
+            Assert.Equal(24f, (float)items[0].Descendants("fontSize").Single());
+            var color = items[0].Descendants("foregroundTextColor").Single();
+            Assert.Equal(new[] { 255, 255, 0, 0 }, new[] { "a", "r", "g", "b" }.Select(n => (int)color.Attribute(n)));
+        }
+
+        [Fact]
+        public void TextIsDrawnIntoTheExportedImage()
+        {
+            Image("a.png", 400, 200);
+            var project = Convert("<img class='z' src='a.png' style='left:0;top:0;width:400px;height:200px'>"
+                + "<div class='z' style='left:100px;top:50px;width:200px;height:100px;background:#0000ff;color:#fff'>Sale</div>",
+                TextConvertionType.TextToImage, "");
+
+            Assert.True(converted);
+            Assert.Single(project.Descendants("zone"));
+            using (var exported = new Bitmap(Path.Combine(export, "Images", "a.png")))
+            {
+                Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), exported.GetPixel(290, 140).ToArgb());
+                Assert.Equal(Color.White.ToArgb(), exported.GetPixel(50, 20).ToArgb());
+                var letters = Enumerable.Range(100, 100).SelectMany(x => Enumerable.Range(50, 40).Select(y => exported.GetPixel(x, y)));
+                Assert.Contains(letters, c => c.R > 128);
+            }
+            using (var original = new Bitmap(Path.Combine(folder, "a.png")))
+                Assert.Equal(Color.White.ToArgb(), original.GetPixel(290, 140).ToArgb());
+        }
+
+        [Fact]
+        public void BodyColourIsTheScreenColourAndAnUnsetBodySizeIsEstimatedFromTheZones()
+        {
+            Image("a.png", 60, 30);
+            const string grid = "<img class='z' src='a.png' style='left:0;top:0;width:960px;height:540px'>"
+                + "<img class='z' src='a.png' style='left:960px;top:0;width:960px;height:540px'>"
+                + "<img class='z' src='a.png' style='left:0;top:540px;width:960px;height:540px'>";
+            var project = Convert(grid, style: "background-color:#336699;");
+
+            var color = project.Descendants("backgroundScreenColor").Single();
+            Assert.Equal(new[] { 255, 0x33, 0x66, 0x99 }, new[] { "a", "r", "g", "b" }.Select(n => (int)color.Attribute(n)));
+            Assert.Equal(new[] { 640, 0, 640, 360 }, Box(project.Descendants("zone").ElementAt(1)));
+            Assert.Equal(new[] { 0, 360, 640, 360 }, Box(project.Descendants("zone").ElementAt(2)));
+
+            color = Convert(grid, style: "").Descendants("backgroundScreenColor").Single();
+            Assert.Equal(new[] { 255, 0, 0, 0 }, new[] { "a", "r", "g", "b" }.Select(n => (int)color.Attribute(n)));
+        }
+
+        [Fact]
+        public void ExportIntoThePagesFolderCopiesNothing()
+        {
+            Image("a.png", 60, 30);
+            var project = Convert("<img class='z' src='a.png' style='left:0;top:0;width:600px;height:300px'>", exportFolder: folder);
+
+            Assert.True(converted);
+            Assert.False(Directory.Exists(Path.Combine(folder, "Images")));
+            Assert.Equal(Path.Combine(folder, "a.png"), (string)project.Descendants("file").Single().Attribute("path"));
+        }
+
+        [Fact]
+        public void BrowserBelowIE8ModeAndUnreadableDataRaiseErrors()
+        {
+            Image("a.png", 60, 30);
+            const string image = "<img class='z' src='a.png' style='left:0;top:0;width:600px;height:300px'>";
+            RegistryManagerTests.RemoveEmulation();
+            try
+            {
+                Assert.Null(Convert(image));
+                Assert.Equal("Microsoft Internet Explorer 8 or later required.", error);
+            }
+            finally
+            {
+                RegistryManager.CheckKeys();
+            }
+
+            Assert.Null(Convert(image + "<script>JSON.stringify = function () { return 'unreadable'; };</script>"));
+            Assert.Equal("An unexpected error occurred during image retrieving", error);
+            Assert.False(converted);
+        }
+    }
+}
