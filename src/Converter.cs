@@ -331,7 +331,7 @@ namespace BrightAuthorZoneConverter
             // The project file takes its name from the loaded page's file name, with the .bpf
             // extension, in the export folder. FileMode.Create overwrites an existing file with
             // that name.
-            string filePath = Path.Combine(projectData.ExportFolder, Path.GetFileNameWithoutExtension(webBrowser.Url.AbsolutePath) + ".bpf");
+            string filePath = Path.Combine(projectData.ExportFolder, Path.GetFileNameWithoutExtension(webBrowser.Url.LocalPath) + ".bpf");
             Stream writeStream = File.Open(filePath, FileMode.Create);
             try
             {

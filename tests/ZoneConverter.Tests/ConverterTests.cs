@@ -48,7 +48,7 @@ namespace ZoneConverter.Tests
 
         private XDocument Convert(string body, TextConvertionType type = TextConvertionType.TextToFullScreenLiveText, string style = "width:1920px;height:1080px;", string exportFolder = null)
         {
-            string page = Path.Combine(folder, "menu.html");
+            string page = Path.Combine(folder, "the menu.html");
             File.WriteAllText(page, "<!DOCTYPE html><html><head><title>Menu</title><style>body{margin:0;" + style
                 + "} .z{position:absolute;display:block}</style></head><body>" + body + "</body></html>");
             var converter = new Converter();
@@ -59,7 +59,7 @@ namespace ZoneConverter.Tests
             {
                 FilePath = page,
                 ExportFolder = exportFolder ?? export,
-                Name = "menu",
+                Name = "the menu",
                 DeviceModel = DeviceModel.HD1020,
                 VideoConnector = ConnectorType.HDMI,
                 ScreenResolution = "1280x720x60p",
@@ -67,7 +67,7 @@ namespace ZoneConverter.Tests
                 Language = Language.English,
                 TextConvertionType = type
             });
-            string project = Path.Combine(exportFolder ?? export, "menu.bpf");
+            string project = Path.Combine(exportFolder ?? export, "the menu.bpf");
             return File.Exists(project) ? XDocument.Load(project) : null;
         }
 
@@ -115,7 +115,7 @@ namespace ZoneConverter.Tests
             Assert.Equal(new[] { "a.mp4", "b.mp4" }, project.Descendants("videoItem").Select(v => (string)v.Element("file").Attribute("name")));
             Assert.Equal(new[] { 640, 0, 640, 360 }, Box(zones[1]));
 
-            File.Delete(Path.Combine(export, "menu.bpf"));
+            File.Delete(Path.Combine(export, "the menu.bpf"));
             converted = false;
             answer = false;
             Assert.Null(Convert(videos));
