@@ -76,6 +76,11 @@ namespace ZoneConverter.Tests
             return new[] { "x", "y", "width", "height" }.Select(n => (int)zone.Element(n)).ToArray();
         }
 
+        private static int[] Argb(XElement color)
+        {
+            return new[] { "a", "r", "g", "b" }.Select(n => (int)color.Attribute(n)).ToArray();
+        }
+
         [Fact]
         public void ImagesBecomeScaledImageZonesAndAreCopied()
         {
@@ -138,7 +143,7 @@ namespace ZoneConverter.Tests
             Assert.Equal(new[] { 200, 300, 400, 100 }, Box(items[0]));
             Assert.Equal(24f, (float)items[0].Descendants("fontSize").Single());
             var color = items[0].Descendants("foregroundTextColor").Single();
-            Assert.Equal(new[] { 255, 255, 0, 0 }, new[] { "a", "r", "g", "b" }.Select(n => (int)color.Attribute(n)));
+            Assert.Equal(new[] { 255, 255, 0, 0 }, Argb(color));
         }
 
         [Fact]
@@ -172,12 +177,12 @@ namespace ZoneConverter.Tests
             var project = Convert(grid, style: "background-color:#336699;");
 
             var color = project.Descendants("backgroundScreenColor").Single();
-            Assert.Equal(new[] { 255, 0x33, 0x66, 0x99 }, new[] { "a", "r", "g", "b" }.Select(n => (int)color.Attribute(n)));
+            Assert.Equal(new[] { 255, 0x33, 0x66, 0x99 }, Argb(color));
             Assert.Equal(new[] { 640, 0, 640, 360 }, Box(project.Descendants("zone").ElementAt(1)));
             Assert.Equal(new[] { 0, 360, 640, 360 }, Box(project.Descendants("zone").ElementAt(2)));
 
             color = Convert(grid, style: "").Descendants("backgroundScreenColor").Single();
-            Assert.Equal(new[] { 255, 0, 0, 0 }, new[] { "a", "r", "g", "b" }.Select(n => (int)color.Attribute(n)));
+            Assert.Equal(new[] { 255, 0, 0, 0 }, Argb(color));
         }
 
         [Fact]
