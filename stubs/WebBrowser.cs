@@ -165,7 +165,16 @@ namespace System.Windows.Forms
         private static string UserAgent()
         {
             string processName = Path.GetFileName(Process.GetCurrentProcess().MainModule.FileName);
-            int mode = Registry.GetValue(EmulationKey, processName, null) as int? ?? 0;
+            int mode;
+            try
+            {
+                mode = Registry.GetValue(EmulationKey, processName, null) as int? ?? 0;
+            }
+            catch (Security.SecurityException)
+            {
+                // A key that cannot be read counts as absent, as for the real control.
+                mode = 0;
+            }
             int version = mode >= 8000 ? mode / 1000 : 7;
             if (version >= 11)
                 return string.Format("Mozilla/5.0 (Windows NT 6.1; Trident/7.0; rv:{0}.0) like Gecko", version);
