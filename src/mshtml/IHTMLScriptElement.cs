@@ -4,10 +4,10 @@ using System.Runtime.InteropServices;
 namespace mshtml
 {
     /// <summary>
-    /// COM interface identified by this GUID; it declares only the text property, so the DispId and
-    /// marshalling must match the MSHTML definition.
+    /// COM interface identified by this GUID; it declares only the text property, so it is bound
+    /// through IDispatch by DispId, and the DispId and marshalling must match the MSHTML definition.
     /// </summary>
-    [ComImport, Guid("3050F28B-98B5-11CF-BB82-00AA00BDCE0B")]
+    [ComImport, Guid("3050F28B-98B5-11CF-BB82-00AA00BDCE0B"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLScriptElement
     {
         string text
