@@ -121,6 +121,10 @@ namespace BrightAuthorZoneConverter
         ///  instance containing the event data.</param>
         protected void WebBrowser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
         {
+            // Each frame of the page completes on its own, before the top document; only the top
+            // document's completion runs the conversion.
+            if (e.Url != webBrowser.Url)
+                return;
             // change the behaviour of certain events
             CreateScriptSection();
             // Microsoft Internet Explorer 8 required

@@ -35,14 +35,18 @@ namespace System.Windows.Forms
         public Uri Url { get; private set; }
 
         /// <summary>
-        /// Loads a local page; the document is complete at once.
+        /// Loads a local page; the document is complete at once. As in the real control, each frame
+        /// of the page completes first, under its own URL, and the top document last.
         /// </summary>
         public void Navigate(string urlString)
         {
             Url = new Uri(Path.GetFullPath(urlString));
             Document = new HtmlDocument(Url);
-            if (DocumentCompleted != null)
-                DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(Url));
+            if (DocumentCompleted == null)
+                return;
+            foreach (Match frame in Regex.Matches(File.ReadAllText(Url.LocalPath), @"<i?frame\s[^>]*?\bsrc\s*=\s*[""']?([^""'\s>]+)", RegexOptions.IgnoreCase))
+                DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(new Uri(Url, frame.Groups[1].Value)));
+            DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(Url));
         }
     }
 

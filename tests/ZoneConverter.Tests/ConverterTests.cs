@@ -20,7 +20,7 @@ namespace ZoneConverter.Tests
         private readonly string export;
         private string error;
         private string warning;
-        private bool converted;
+        private int converted;
         private bool answer = true;
 
         public ConverterTests()
@@ -52,7 +52,7 @@ namespace ZoneConverter.Tests
             File.WriteAllText(page, "<!DOCTYPE html><html><head><title>Menu</title><style>body{margin:0;" + style
                 + "} .z{position:absolute;display:block}</style></head><body>" + body + "</body></html>");
             var converter = new Converter();
-            converter.Converted += (s, e) => converted = true;
+            converter.Converted += (s, e) => converted++;
             converter.ConvertionError += (s, e) => error = e.Message;
             converter.Warning = (s, e) => { warning = e.Message; return answer; };
             converter.Convert(new ProjectData
@@ -86,10 +86,12 @@ namespace ZoneConverter.Tests
         {
             Image("a.png", 60, 30);
             Image("b.png", 60, 30);
+            File.WriteAllText(Path.Combine(folder, "frame.html"), "<html><body><img src='b.png'></body></html>");
             var project = Convert("<img id='logo' class='z' src='a.png' style='left:300px;top:150px;width:600px;height:300px'>"
-                + "<img class='z' src='b.png' style='left:0;top:600px;width:1920px;height:480px'>");
+                + "<img class='z' src='b.png' style='left:0;top:600px;width:1920px;height:480px'>"
+                + "<iframe src='frame.html'></iframe>");
 
-            Assert.True(converted);
+            Assert.Equal(1, converted);
             Assert.Null(error);
             var zones = project.Descendants("zone").ToArray();
             Assert.Equal(new[] { "Zone_logo", "Zone_2" }, zones.Select(z => (string)z.Element("name")));
@@ -112,7 +114,7 @@ namespace ZoneConverter.Tests
                 + "<video class='z' style='left:960px;top:0;width:960px;height:540px'><source src='b.mp4'></video>";
             var project = Convert(videos);
 
-            Assert.True(converted);
+            Assert.Equal(1, converted);
             Assert.NotNull(warning);
             var zones = project.Descendants("zone").ToArray();
             Assert.All(zones, z => Assert.Equal("VideoOnly", (string)z.Element("type")));
@@ -121,10 +123,10 @@ namespace ZoneConverter.Tests
             Assert.Equal(new[] { 640, 0, 640, 360 }, Box(zones[1]));
 
             File.Delete(Path.Combine(export, "the menu.bpf"));
-            converted = false;
+            converted = 0;
             answer = false;
             Assert.Null(Convert(videos));
-            Assert.False(converted);
+            Assert.Equal(0, converted);
             Assert.Null(error);
         }
 
@@ -154,7 +156,7 @@ namespace ZoneConverter.Tests
                 + "<div class='z' style='left:100px;top:50px;width:200px;height:100px;background:#0000ff;color:#fff'>Sale</div>",
                 TextConvertionType.TextToImage, "");
 
-            Assert.True(converted);
+            Assert.Equal(1, converted);
             Assert.Single(project.Descendants("zone"));
             using (var exported = new Bitmap(Path.Combine(export, "Images", "a.png")))
             {
@@ -191,7 +193,7 @@ namespace ZoneConverter.Tests
             Image("a.png", 60, 30);
             var project = Convert("<img class='z' src='a.png' style='left:0;top:0;width:600px;height:300px'>", exportFolder: folder);
 
-            Assert.True(converted);
+            Assert.Equal(1, converted);
             Assert.False(Directory.Exists(Path.Combine(folder, "Images")));
             Assert.Equal(Path.Combine(folder, "a.png"), (string)project.Descendants("file").Single().Attribute("path"));
         }
@@ -214,7 +216,7 @@ namespace ZoneConverter.Tests
 
             Assert.Null(Convert(image + "<script>JSON.stringify = function () { return 'unreadable'; };</script>"));
             Assert.Equal("An unexpected error occurred during image retrieving", error);
-            Assert.False(converted);
+            Assert.Equal(0, converted);
         }
     }
 }
