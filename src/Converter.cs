@@ -318,8 +318,10 @@ namespace BrightAuthorZoneConverter
             HtmlElement scriptEl = webBrowser.Document.CreateElement("script");
             IHTMLScriptElement element = (IHTMLScriptElement)scriptEl.DomElement;
             Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("BrightAuthorZoneConverter.Resources.scripts.js");
-            StreamReader sr = new StreamReader(stream);
-            element.text = sr.ReadToEnd();
+            using (StreamReader sr = new StreamReader(stream))
+            {
+                element.text = sr.ReadToEnd();
+            }
             head.AppendChild(scriptEl);
         }
 
@@ -437,21 +439,22 @@ namespace BrightAuthorZoneConverter
 
                         File.Copy(path, tmpFileName);
                         // apply a text to bitmap
-                        Bitmap copy = new Bitmap(tmpFileName);
-                        Graphics g = Graphics.FromImage(copy);
-
-                        g.SmoothingMode = SmoothingMode.AntiAlias;
-                        // fill the background region by a text region
-                        if (txt.BackgroundColor != Color.Transparent)
+                        using (Bitmap copy = new Bitmap(tmpFileName))
+                        using (Graphics g = Graphics.FromImage(copy))
                         {
-                            g.FillRectangle(new SolidBrush(txt.BackgroundColor), new Rectangle(x, y, w, h));
+                            g.SmoothingMode = SmoothingMode.AntiAlias;
+                            // fill the background region by a text region
+                            if (txt.BackgroundColor != Color.Transparent)
+                            {
+                                using (var background = new SolidBrush(txt.BackgroundColor))
+                                    g.FillRectangle(background, new Rectangle(x, y, w, h));
+                            }
+                            // draw text on found region
+                            using (var foreground = new SolidBrush(txt.Color))
+                                g.DrawString(txt.Text, txt.Font, foreground, new Point(x, y));
+
+                            copy.Save(path);
                         }
-                        // draw text on found region
-                        g.DrawString(txt.Text, txt.Font, new SolidBrush(txt.Color), new Point(x, y));
-                        
-                        copy.Save(path);
-                        g.Dispose();
-                        copy.Dispose();
                         // to prevent: tmpConversion <path> is already being used by another process
                         File.Delete(tmpFileName);
                     }

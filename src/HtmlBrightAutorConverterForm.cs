@@ -307,12 +307,14 @@ namespace BrightAuthorZoneConverter
 
 		bool OpeningFolderBrowserDialog()
 		{
-			var folderBrowserDialog = new FolderBrowserDialog();
-			folderBrowserDialog.Description = "Select folder for exporting BrightAuthor project";
-			if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
+			using (var folderBrowserDialog = new FolderBrowserDialog())
 			{
-				exportingPath = folderBrowserDialog.SelectedPath;
-				return true;
+				folderBrowserDialog.Description = "Select folder for exporting BrightAuthor project";
+				if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
+				{
+					exportingPath = folderBrowserDialog.SelectedPath;
+					return true;
+				}
 			}
 			return false;
 		}
