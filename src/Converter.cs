@@ -410,9 +410,9 @@ namespace BrightAuthorZoneConverter
         /// <param name="textData">The text data.</param>
         private void CompositeTextIntoImage(ProjectData projData, BodyData bData, List<ImageData> imageData, List<TextData> textData)
         {
-            // Every text box that overlaps a zone is drawn into that zone's image, one text box at
-            // a time, so each pass draws on the output of the one before.
-            foreach (var img in imageData)
+            // Every text box that overlaps an image zone is drawn into that zone's image, one text
+            // box at a time, so each pass draws on the output of the one before. A video is no image.
+            foreach (var img in imageData.Where(d => !d.IsVideoZone))
             {
                 Rectangle zone = new Rectangle(img.X, img.Y, img.Width, img.Height);
                 foreach (var txt in textData)
@@ -426,9 +426,9 @@ namespace BrightAuthorZoneConverter
                         // path. Path.GetExtension already includes the dot, so the name ends with
                         // two dots.
                         var tmpFileName = string.Format("{0}tmpConversion.{1}", Path.GetTempPath(), Path.GetExtension(img.Src.AbsolutePath));
-                        // The text position is made relative to the zone in page pixels. It is not
-                        // scaled to the image's own pixel size, so this only lines up when the
-                        // image is shown at its natural size.
+                        // The text position is made relative to the zone in page pixels; the
+                        // drawing is scaled from the zone's size, where it has one, to the image's
+                        // own pixel size.
                         var x = txt.X - zone.X;
                         var y = txt.Y - zone.Y;
                         var w = txt.Width;
@@ -439,9 +439,14 @@ namespace BrightAuthorZoneConverter
 
                         File.Copy(path, tmpFileName);
                         // apply a text to bitmap
-                        using (Bitmap copy = new Bitmap(tmpFileName))
+                        // A palette image cannot be drawn into, so the text goes onto a full-colour
+                        // copy, which is saved in the image's own format.
+                        using (Bitmap source = new Bitmap(tmpFileName))
+                        using (Bitmap copy = new Bitmap(source))
                         using (Graphics g = Graphics.FromImage(copy))
                         {
+                            if (zone.Width > 0 && zone.Height > 0)
+                                g.ScaleTransform((float)copy.Width / zone.Width, (float)copy.Height / zone.Height);
                             g.SmoothingMode = SmoothingMode.AntiAlias;
                             // fill the background region by a text region
                             if (txt.BackgroundColor != Color.Transparent)
@@ -453,7 +458,7 @@ namespace BrightAuthorZoneConverter
                             using (var foreground = new SolidBrush(txt.Color))
                                 g.DrawString(txt.Text, txt.Font, foreground, new Point(x, y));
 
-                            copy.Save(path);
+                            copy.Save(path, source.RawFormat);
                         }
                         // to prevent: tmpConversion <path> is already being used by another process
                         File.Delete(tmpFileName);

@@ -35,13 +35,13 @@ namespace ZoneConverter.Tests
             Directory.Delete(folder, true);
         }
 
-        private string Image(string name, int width, int height)
+        private string Image(string name, int width, int height, ImageFormat format = null)
         {
             using (var bitmap = new Bitmap(width, height))
             {
                 using (var g = Graphics.FromImage(bitmap))
                     g.Clear(Color.White);
-                bitmap.Save(Path.Combine(folder, name), ImageFormat.Png);
+                bitmap.Save(Path.Combine(folder, name), format ?? ImageFormat.Png);
             }
             return name;
         }
@@ -152,12 +152,27 @@ namespace ZoneConverter.Tests
         public void TextIsDrawnIntoTheExportedImage()
         {
             Image("a.png", 400, 200);
+            Image("b.gif", 40, 20, ImageFormat.Gif);
+            File.WriteAllText(Path.Combine(folder, "c.mp4"), "");
             var project = Convert("<img class='z' src='a.png' style='left:0;top:0;width:400px;height:200px'>"
-                + "<div class='z' style='left:100px;top:50px;width:200px;height:100px;background:#0000ff;color:#fff'>Sale</div>",
+                + "<div class='z' style='left:100px;top:50px;width:200px;height:100px;background:#0000ff;color:#fff'>Sale</div>"
+                + "<img class='z' src='b.gif' style='left:0;top:300px;width:400px;height:200px'>"
+                + "<div class='z' style='left:100px;top:350px;width:200px;height:100px;background:#0000ff'>Sale</div>"
+                + "<video class='z' src='c.mp4' style='left:500px;top:0;width:300px;height:200px'></video>"
+                + "<div class='z' style='left:550px;top:50px;width:100px;height:50px'>Live</div>",
                 TextConvertionType.TextToImage, "");
 
             Assert.Equal(1, converted);
-            Assert.Single(project.Descendants("zone"));
+            Assert.Equal(3, project.Descendants("zone").Count());
+            Assert.Equal(0, new FileInfo(Path.Combine(export, "Images", "c.mp4")).Length);
+            using (var exported = new Bitmap(Path.Combine(export, "Images", "b.gif")))
+            {
+                Assert.Equal(new[] { 40, 20 }, new[] { exported.Width, exported.Height });
+                // A GIF's colours are those of its palette: near blue where the box is, near white beside it.
+                var box = exported.GetPixel(29, 14);
+                Assert.True(box.B > 200 && box.R < 50 && box.G < 50, box.ToString());
+                Assert.True(exported.GetPixel(5, 2).GetBrightness() > 0.9f);
+            }
             using (var exported = new Bitmap(Path.Combine(export, "Images", "a.png")))
             {
                 Assert.Equal(Color.FromArgb(255, 0, 0, 255).ToArgb(), exported.GetPixel(290, 140).ToArgb());
