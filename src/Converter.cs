@@ -214,18 +214,18 @@ namespace BrightAuthorZoneConverter
                 {
                     bData = new BodyData();
                 }
-                if (bData.Height <= 0)
+                if (bData.Height <= 0 && imageData.Count > 0)
                 {
                     // When the body height is missing, it is estimated from the zones in the
                     // leftmost column: the largest top edge plus the height of the last such zone.
                     // For zones at x=0 with Y of 0 and 300 and a last height of 200, the body
-                    // height becomes 500. An empty image list makes Min throw here, and a null
-                    // list throws before that.
+                    // height becomes 500. A page without zones keeps a height of 0, so its text
+                    // is not scaled.
                     var zone = imageData.Where(dt => dt.X == imageData.Select(d => d.X).Min()).ToArray();
                     // getting height of body tag
                     bData.Height = zone.Select(d => d.Y).Max() + zone.Last().Height;
                 }
-                if (bData.Width <= 0)
+                if (bData.Width <= 0 && imageData.Count > 0)
                 {
                     // When the body width is missing, it is estimated the same way from the zones
                     // in the top row: the largest left edge plus the width of the last such zone.

@@ -200,6 +200,10 @@ namespace ZoneConverter.Tests
 
             color = Convert(grid, style: "").Descendants("backgroundScreenColor").Single();
             Assert.Equal(new[] { 255, 0, 0, 0 }, Argb(color));
+
+            // A page without zones has nothing to estimate its body from: its text keeps its place.
+            var text = Convert("<p class='z' style='left:1500px;top:900px;margin:0'>Today</p>", style: "").Descendants("textItem").Single();
+            Assert.Equal(new[] { 1500, 900 }, new[] { (int)text.Element("x"), (int)text.Element("y") });
         }
 
         [Fact]
