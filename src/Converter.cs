@@ -1039,10 +1039,11 @@ namespace BrightAuthorZoneConverter
                 // quotes kept. An empty family falls back to "System".
                 var fFamily = string.IsNullOrEmpty(jsText.FontFamily) ? "System" : jsText.FontFamily.Split(',')[0].Trim();
                 float fSize;
-                // A numeric size has its "px" unit removed and is taken as pixels. Keywords are
-                // mapped to fixed pixel sizes. Anything else, such as "em" or "%", becomes
-                // float.MaxValue, which later marks the size as unknown. A null FontSize throws.
-                if (!float.TryParse(jsText.FontSize.Replace("px", ""), out fSize))
+                // A numeric size has its "px" unit removed and is taken as pixels, written as CSS
+                // writes numbers whatever the user's culture. Keywords are mapped to fixed pixel
+                // sizes. Anything else, such as "em" or "%", becomes float.MaxValue, which later
+                // marks the size as unknown. A null FontSize throws.
+                if (!float.TryParse(jsText.FontSize.Replace("px", ""), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out fSize))
                 {
                     switch (jsText.FontSize.ToLower())
                     {

@@ -1,8 +1,10 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Linq;
 using BrightAuthorZoneConverter;
 using BrightAuthorZoneConverter.Entities;
@@ -134,8 +136,19 @@ namespace ZoneConverter.Tests
         public void TextBecomesALiveTextZoneAfterTheImageZones()
         {
             Image("a.png", 60, 30);
-            var project = Convert("<img class='z' src='a.png' style='left:0;top:0;width:600px;height:300px'>"
-                + "<p class='z' style='left:300px;top:450px;width:600px;height:150px;margin:0;font-size:24px;color:#f00'>Today's <b>special</b> offer</p>");
+            // The page's numbers read the same whatever the user's culture.
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            XDocument project;
+            try
+            {
+                project = Convert("<img class='z' src='a.png' style='left:0;top:0;width:600px;height:300px'>"
+                    + "<p class='z' style='left:300px;top:450px;width:600px;height:150px;margin:0;font-size:24.5px;color:#f00'>Today's <b>special</b> offer</p>");
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             var zones = project.Descendants("zone").ToArray();
             Assert.Equal(2, zones.Length);
@@ -143,7 +156,7 @@ namespace ZoneConverter.Tests
             var items = zones[1].Descendants("textItem").ToArray();
             Assert.Equal(new[] { "Today's offer", "special" }, items.Select(t => (string)t.Descendants("text").Single()));
             Assert.Equal(new[] { 200, 300, 400, 100 }, Box(items[0]));
-            Assert.Equal(24f, (float)items[0].Descendants("fontSize").Single());
+            Assert.Equal(24.5f, (float)items[0].Descendants("fontSize").Single());
             var color = items[0].Descendants("foregroundTextColor").Single();
             Assert.Equal(new[] { 255, 255, 0, 0 }, Argb(color));
         }
