@@ -169,7 +169,7 @@ namespace BrightAuthorZoneConverter
                 imageData = jsSerializer.Deserialize<List<ImageData>>((string)imageJsonData);
                 Normalize(imageData);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 if (this.ConvertionError != null)
                 {
@@ -199,7 +199,7 @@ namespace BrightAuthorZoneConverter
                 // rather than ending the conversion.
                 bData = jsSerializer.Deserialize<BodyData>((string)bodyJsonData);
             }
-            catch(Exception ex)
+            catch(Exception)
             {
             } 
             // This block runs when any body value is missing or not positive. It fills in only the
@@ -256,7 +256,7 @@ namespace BrightAuthorZoneConverter
                 }
                 Normalize(textData);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 if (this.ConvertionError != null)
                 {
@@ -348,7 +348,7 @@ namespace BrightAuthorZoneConverter
                     writeStream.Write(buffer, 0, len);
                 }
             }
-            catch(Exception ex)
+            catch(Exception)
             {
                 if (this.ConvertionError != null)
                 {
