@@ -75,7 +75,7 @@ namespace BrightAuthorZoneConverter
             // then the factor stays at 1.
             if (bData.Width > GetScreenWidth(projData.ScreenResolution))
             {
-                scale = (double)bData.Width / (double)GetScreenWidth(projData.ScreenResolution);
+                scale = bData.Width / GetScreenWidth(projData.ScreenResolution);
             }
             return scale;
         }
@@ -93,7 +93,7 @@ namespace BrightAuthorZoneConverter
             // 1280x720 screen the factor is 1.5, so a y of 300 becomes 200.
             if (bData.Height > GetScreenHeight(projData.ScreenResolution))
             {
-                scale = (double) bData.Height / (double) GetScreenHeight(projData.ScreenResolution);
+                scale = bData.Height / GetScreenHeight(projData.ScreenResolution);
             }
             return scale;
         }
@@ -431,8 +431,6 @@ namespace BrightAuthorZoneConverter
                         // own pixel size.
                         var x = txt.X - zone.X;
                         var y = txt.Y - zone.Y;
-                        var w = txt.Width;
-                        var h = txt.Height;
                         // to prevent: tmpConversion <path> is already being used by another process
                         if (File.Exists(tmpFileName))
                             File.Delete(tmpFileName);
@@ -452,7 +450,7 @@ namespace BrightAuthorZoneConverter
                             if (txt.BackgroundColor != Color.Transparent)
                             {
                                 using (var background = new SolidBrush(txt.BackgroundColor))
-                                    g.FillRectangle(background, new Rectangle(x, y, w, h));
+                                    g.FillRectangle(background, new Rectangle(x, y, txt.Width, txt.Height));
                             }
                             // draw text on found region
                             using (var foreground = new SolidBrush(txt.Color))
@@ -822,7 +820,7 @@ namespace BrightAuthorZoneConverter
             // becomes 640.
             if (bData.Width > GetScreenWidth(projectData.ScreenResolution))
             {
-                double k = (double)bData.Width / (double)GetScreenWidth(projectData.ScreenResolution);
+                double k = bData.Width / GetScreenWidth(projectData.ScreenResolution);
                 return (int)Math.Round(data.X / k);
             }
             return data.X;
@@ -841,7 +839,7 @@ namespace BrightAuthorZoneConverter
             // height can each be off by one pixel from the scaled bottom edge.
             if (bData.Height > GetScreenHeight(projectData.ScreenResolution))
             {
-                double k = (double)bData.Height / (double)GetScreenHeight(projectData.ScreenResolution);
+                double k = bData.Height / GetScreenHeight(projectData.ScreenResolution);
                 return (int)Math.Round(data.Y / k);
             }
             return data.Y;
@@ -860,7 +858,7 @@ namespace BrightAuthorZoneConverter
             // other on the screen.
             if (bData.Width > GetScreenWidth(projectData.ScreenResolution))
             {
-                double k = (double)bData.Width / (double)GetScreenWidth(projectData.ScreenResolution);
+                double k = bData.Width / GetScreenWidth(projectData.ScreenResolution);
                 return (int)Math.Round(data.Width / k);
             }
             return data.Width;
@@ -878,7 +876,7 @@ namespace BrightAuthorZoneConverter
             // The height is divided by the same k as y.
             if (bData.Height > GetScreenHeight(projectData.ScreenResolution))
             {
-                double k = (double)bData.Height / (double)GetScreenHeight(projectData.ScreenResolution);
+                double k = bData.Height / GetScreenHeight(projectData.ScreenResolution);
                 return (int)Math.Round(data.Height / k);
             }
             return data.Height;
