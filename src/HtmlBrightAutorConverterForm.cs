@@ -66,9 +66,7 @@ namespace BrightAuthorZoneConverter
 												{
 													Language.English, Language.French, Language.Italian, Language.German, Language.Spanish, Language.Swedish
 												};
-			// default(TextConvertionType) is the enum's zero member, so the first choice is
-			// whatever value is declared first.
-			DataSourceTextConvertionType.DataSource = new[] { default(TextConvertionType), TextConvertionType.TextToImage };
+			DataSourceTextConvertionType.DataSource = new[] { TextConvertionType.TextToFullScreenLiveText, TextConvertionType.TextToImage };
         }
 
 		protected override void Dispose(bool disposing)
