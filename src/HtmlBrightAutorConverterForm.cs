@@ -124,7 +124,7 @@ namespace BrightAuthorZoneConverter
 			comboBoxDeviceModel.DropDownStyle = ComboBoxStyle.DropDownList;
 			comboBoxDeviceModel.FormattingEnabled = true;
 			comboBoxDeviceModel.Location = new Point(128, 24);
-			comboBoxDeviceModel.Name = "comboBox1";
+			comboBoxDeviceModel.Name = "comboBoxDeviceModel";
 			comboBoxDeviceModel.Size = new Size(271, 21);
 			comboBoxDeviceModel.TabIndex = 1;
 
@@ -133,7 +133,7 @@ namespace BrightAuthorZoneConverter
 			comboBoxConnectorType.DropDownStyle = ComboBoxStyle.DropDownList;
 			comboBoxConnectorType.FormattingEnabled = true;
 			comboBoxConnectorType.Location = new Point(128, 56);
-			comboBoxConnectorType.Name = "comboBox2";
+			comboBoxConnectorType.Name = "comboBoxConnectorType";
 			comboBoxConnectorType.Size = new Size(271, 21);
 			comboBoxConnectorType.TabIndex = 2;
 
@@ -142,14 +142,14 @@ namespace BrightAuthorZoneConverter
 			comboBoxScreenResolution.DropDownStyle = ComboBoxStyle.DropDownList;
 			comboBoxScreenResolution.FormattingEnabled = true;
 			comboBoxScreenResolution.Location = new Point(128, 89);
-			comboBoxScreenResolution.Name = "comboBox3";
+			comboBoxScreenResolution.Name = "comboBoxScreenResolution";
 			comboBoxScreenResolution.Size = new Size(271, 21);
 			comboBoxScreenResolution.TabIndex = 3;
 
 			// labelDeviceModel
 			labelDeviceModel.AutoSize = true;
 			labelDeviceModel.Location = new Point(19, 28);
-			labelDeviceModel.Name = "label1";
+			labelDeviceModel.Name = "labelDeviceModel";
 			labelDeviceModel.Size = new Size(79, 13);
 			labelDeviceModel.TabIndex = 4;
 			labelDeviceModel.Text = "Device Model :";
@@ -157,7 +157,7 @@ namespace BrightAuthorZoneConverter
 			// labelConnectorType
 			labelConnectorType.AutoSize = true;
 			labelConnectorType.Location = new Point(19, 60);
-			labelConnectorType.Name = "label2";
+			labelConnectorType.Name = "labelConnectorType";
 			labelConnectorType.Size = new Size(86, 13);
 			labelConnectorType.TabIndex = 5;
 			labelConnectorType.Text = "Connector Type:";
@@ -165,7 +165,7 @@ namespace BrightAuthorZoneConverter
 			// labelScreenResolution
 			labelScreenResolution.AutoSize = true;
 			labelScreenResolution.Location = new Point(19, 93);
-			labelScreenResolution.Name = "label3";
+			labelScreenResolution.Name = "labelScreenResolution";
 			labelScreenResolution.Size = new Size(97, 13);
 			labelScreenResolution.TabIndex = 6;
 			labelScreenResolution.Text = "Screen Resolution:";
@@ -175,14 +175,14 @@ namespace BrightAuthorZoneConverter
 			comboBoxMonitorOrientation.DropDownStyle = ComboBoxStyle.DropDownList;
 			comboBoxMonitorOrientation.FormattingEnabled = true;
 			comboBoxMonitorOrientation.Location = new Point(129, 123);
-			comboBoxMonitorOrientation.Name = "comboBox4";
+			comboBoxMonitorOrientation.Name = "comboBoxMonitorOrientation";
 			comboBoxMonitorOrientation.Size = new Size(271, 21);
 			comboBoxMonitorOrientation.TabIndex = 7;
 
 			// labelMonitorOrientation
 			labelMonitorOrientation.AutoSize = true;
 			labelMonitorOrientation.Location = new Point(20, 127);
-			labelMonitorOrientation.Name = "label4";
+			labelMonitorOrientation.Name = "labelMonitorOrientation";
 			labelMonitorOrientation.Size = new Size(99, 13);
 			labelMonitorOrientation.TabIndex = 8;
 			labelMonitorOrientation.Text = "Monitor Orientation:";
@@ -192,14 +192,14 @@ namespace BrightAuthorZoneConverter
 			comboBoxLanguage.DropDownStyle = ComboBoxStyle.DropDownList;
 			comboBoxLanguage.FormattingEnabled = true;
 			comboBoxLanguage.Location = new Point(129, 155);
-			comboBoxLanguage.Name = "comboBox5";
+			comboBoxLanguage.Name = "comboBoxLanguage";
 			comboBoxLanguage.Size = new Size(271, 21);
 			comboBoxLanguage.TabIndex = 9;
 
 			// labelLanguage
 			labelLanguage.AutoSize = true;
 			labelLanguage.Location = new Point(20, 159);
-			labelLanguage.Name = "label5";
+			labelLanguage.Name = "labelLanguage";
 			labelLanguage.Size = new Size(58, 13);
 			labelLanguage.TabIndex = 10;
 			labelLanguage.Text = "Language:";
@@ -236,7 +236,7 @@ namespace BrightAuthorZoneConverter
 			comboBoxTextConvertionType.DropDownStyle = ComboBoxStyle.DropDownList;
 			comboBoxTextConvertionType.FormattingEnabled = true;
 			comboBoxTextConvertionType.Location = new Point(12, 227);
-			comboBoxTextConvertionType.Name = "comboBox6";
+			comboBoxTextConvertionType.Name = "comboBoxTextConvertionType";
 			comboBoxTextConvertionType.Size = new Size(216, 21);
 			comboBoxTextConvertionType.TabIndex = 11;
 
