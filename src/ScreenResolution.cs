@@ -134,11 +134,11 @@ namespace BrightAuthorZoneConverter
         /// <summary>
         /// Maps a numeric code to its display mode string; code 0 gives "Undefined".
         /// </summary>
-        public static String GetResolution(int val) {
+        public static String GetResolution(int code) {
 			// Codes at or past the table length, e.g. 102, give an empty string. A negative code
 			// passes this check and makes the array index throw.
-			if ( resolutions.Length > val ) {
-	   			return resolutions[val];
+			if ( resolutions.Length > code ) {
+	   			return resolutions[code];
 			}
 			return String.Empty;
 		}
