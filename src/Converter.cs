@@ -125,7 +125,7 @@ namespace BrightAuthorZoneConverter
             // document's completion runs the conversion.
             if (e.Url != webBrowser.Url)
                 return;
-            // change the behaviour of certain events
+            // append the page script to the loaded page
             CreateScriptSection();
             // Microsoft Internet Explorer 8 required
             var version = webBrowser.Document.InvokeScript("converter_getInternetExplorerVersion");
@@ -308,7 +308,7 @@ namespace BrightAuthorZoneConverter
         }
 
         /// <summary>
-        /// Creates copy of <see cref="System.Windows.Forms.WebBrowser"/> document script.
+        /// Appends the embedded page script to the head of the <see cref="System.Windows.Forms.WebBrowser"/> document.
         /// </summary>
         private void CreateScriptSection()
         {
